@@ -1,0 +1,75 @@
+using System;
+using System.Windows.Forms;
+using CommonUI;
+using Util;
+
+namespace MP_4000TesterAppPC
+{
+    public partial class MainForm : BaseForm
+    {
+        #region private members
+
+        private readonly MsgBoxForm m_msgBoxForm;
+        #endregion
+
+        #region constructor
+
+        public MainForm()
+        {
+            InitializeComponent();
+            m_msgBoxForm = new MsgBoxForm();
+        }
+        #endregion
+
+        #region event handlers
+
+        private void MainForm_Load(object sender, EventArgs e)
+        {
+            // The version "1.3" is hardcoded here and in the title; both must change together.
+            m_log.Info("MainForm_Load", string.Format("Application version {0} loading.", "1.3"));
+            this.Text = string.Format("{0} v. {1}", this.Text, "1.3");
+            MsgBox.GetInstance().ShowMsgBox += new MsgBox.ShowMsgBoxEventHandler(MainForm_ShowMsgBox);
+        }
+
+        private void btnExitTester_Click(object sender, EventArgs e)
+        {
+            // The device is disconnected before closing, so exiting through the form's close box
+            // skips this step.
+            MP_4000Gui.DeviceDriverModuleManager.GetInstance().Module.Disconnect();
+            this.Close();
+        }
+
+        private void btnSystenSettings_Click(object sender, EventArgs e)
+        {
+            // Each dialog is modal, so the main menu is blocked until it closes.
+            new SystemSettingsForm().ShowDialog();
+        }
+
+        private void btnTesterSettings_Click(object sender, EventArgs e)
+        {
+            new MP_4000Gui.TesterSettingsForm().ShowDialog();
+        }
+
+        private void btnStartTester_Click(object sender, EventArgs e)
+        {
+            new MP_4000Gui.TestMainForm().ShowDialog();
+        }
+
+        /// <summary>
+        /// Invoked directly for message-box requests raised through MsgBox from any thread.
+        /// </summary>
+        private MsgBoxResult MainForm_ShowMsgBox(MsgBoxEventArgs e)
+        {
+            if (this.InvokeRequired)
+            {
+                MsgBox.ShowMsgBoxEventHandler handler = new MsgBox.ShowMsgBoxEventHandler(MainForm_ShowMsgBox);
+                // BeginInvoke is asynchronous, so an off-thread caller always gets None, never the
+                // user's actual choice.
+                this.BeginInvoke(handler, new object[] { e });
+                return MsgBoxResult.None;
+            }
+            return m_msgBoxForm.Show(e);
+        }
+        #endregion
+    }
+}
