@@ -40,6 +40,15 @@ namespace Resources
     FuelWarningLevel,
 
     Error,
-    Check
+    Check,
+
+    Metal,
+    BackArrow,
+    IconA,
+    IconNo,
+    Wide,
+    Exit,
+    Settings,
+    Start
   }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
-using Util;
+using SELTEVIA.Util.Logging;
 
 
 namespace Resources
@@ -13,7 +13,7 @@ namespace Resources
   /// </summary>
   public sealed class ImageMgr
   {
-    private readonly Log m_log;
+    private readonly ILog m_log;
 
     private readonly Dictionary <ButtonImages, Bitmap> m_buttonImages;
 
@@ -77,7 +77,7 @@ namespace Resources
       catch (Exception ex)
       {
         // Failures are logged and skipped, leaving that kind absent from the dictionary.
-        m_log.Error("LoadButtonImage", "Failed to load button image: " + image.ToString(), ex);
+        m_log.LocError("LoadButtonImage", "Failed to load button image: " + image.ToString(), ex);
       }
 
     } // LoadButtonImage()
@@ -121,6 +121,15 @@ namespace Resources
       LoadButtonImage(ButtonImages.GensetSetup,                 "Container Setup.png");
       LoadButtonImage(ButtonImages.Error,                       "delete.png");
       LoadButtonImage(ButtonImages.Check,                       "check.png");
+
+      LoadButtonImage(ButtonImages.Metal,                       "Metal.png");
+      LoadButtonImage(ButtonImages.BackArrow,                   "Back Arrow.png");
+      LoadButtonImage(ButtonImages.IconA,                       "Icon A.png");
+      LoadButtonImage(ButtonImages.IconNo,                      "Icon No.png");
+      LoadButtonImage(ButtonImages.Wide,                        "Wide.png");
+      LoadButtonImage(ButtonImages.Exit,                        "Exit.png");
+      LoadButtonImage(ButtonImages.Settings,                    "Settings.png");
+      LoadButtonImage(ButtonImages.Start,                       "Start.png");
     } // LoadButtonImages
 
 

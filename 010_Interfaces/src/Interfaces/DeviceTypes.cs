@@ -6,7 +6,7 @@ namespace Interfaces {
 	#region Enums
 
 	public enum DeviceRequestType {
-		Read, Write
+		Read, Write, Synchronous, Asynchronous
 	}
 
 	public enum DeviceResult {

@@ -11,7 +11,12 @@ namespace Interfaces.Items {
 		/// <summary>
 		/// Spelled as it stands; it is a separate state from Failed.
 		/// </summary>
-		IdOfRange
+		IdOfRange,
+		Success,
+		Cancelled,
+		Stopped,
+		InProgress,
+		Error
 	}
 
 	/// <summary>
