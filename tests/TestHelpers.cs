@@ -32,5 +32,36 @@ namespace MP4000Tester.Tests
         {
             WaitFor(() => condition() ? "" : null, timeoutMs);
         }
+
+        /// <summary>
+        /// The control of that name anywhere below root.
+        /// </summary>
+        public static T Find<T>(Control root, string name) where T : Control
+        {
+            return (T)root.Controls.Find(name, true)[0];
+        }
+
+        /// <summary>
+        /// The folder that holds the solution, found upwards from the test assembly.
+        /// </summary>
+        public static string RepositoryRoot
+        {
+            get
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!System.IO.File.Exists(System.IO.Path.Combine(dir, "MP4000Tester.sln")))
+                {
+                    dir = System.IO.Path.GetDirectoryName(dir.TrimEnd('/'));
+                }
+                return dir;
+            }
+        }
+
+        public static string NewTempFolder(string prefix)
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), prefix + "-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(folder);
+            return folder;
+        }
     }
 }

@@ -13,8 +13,7 @@ namespace MP4000Tester.Tests
         [Fact]
         public void LoggerWritesLevelLocationAndMessageToTheDaysFile()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "logtest-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
+            string folder = TestHelpers.NewTempFolder("logtest");
             LogSettings.Instance.LogFilesPath = folder;
 
             ILog log = LogManager.GetLogger("LoggingTests");

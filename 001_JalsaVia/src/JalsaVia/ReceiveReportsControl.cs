@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using SELTEVIA.Util.Logging;
-using JalsaVia.Util.IO;
 using JalsaVia.Util.UI;
 
 namespace JalsaVia

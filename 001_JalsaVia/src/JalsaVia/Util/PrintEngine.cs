@@ -55,7 +55,7 @@ namespace JalsaVia.Util
             m_page = AddNewPage("MP-4000 Tester", rpTime);
 
             // Set values to draw on page.          
-            XBrush txtBrush = new XSolidBrush(XColor.FromName("Black"));
+            XBrush txtBrush = new XSolidBrush(XColors.Black);
           
             XGraphics gfx = XGraphics.FromPdfPage(m_page);
 
@@ -69,7 +69,7 @@ namespace JalsaVia.Util
             // Rows start at y = 70 and a new page starts once yLine passes Height - 40. On A4 (842
             // pt high) the limit is 802, so 53 rows fit: the 53rd moves yLine to 812.
             double yLine = 70;
-            XFont dataFont = new XFont(FONT_NAME, 12, XFontStyle.Regular);
+            XFont dataFont = new XFont(FONT_NAME, 12, XFontStyleEx.Regular);
             foreach (string s in report)
             {
                 textFormat.DrawString(s, dataFont, txtBrush, new XRect(40, yLine, (double)m_page.Width, 14));
@@ -146,14 +146,14 @@ namespace JalsaVia.Util
                 xcolor.G = (byte)73;
                 xcolor.B = (byte)153;
                 XSolidBrush brush = new XSolidBrush(m_brushColor);
-                XBrush titleBrush = new XSolidBrush(XColor.FromName("Black"));
+                XBrush titleBrush = new XSolidBrush(XColors.Black);
 
-                XFont xFont = new XFont(FONT_NAME, HEADER_SIZE, XFontStyle.Bold);
+                XFont xFont = new XFont(FONT_NAME, HEADER_SIZE, XFontStyleEx.Bold);
 
                 XTextFormatter textFormat = new XTextFormatter(gfx);
                 textFormat.Alignment = XParagraphAlignment.Right;
 
-                xFont = new XFont(FONT_NAME, 6, XFontStyle.Regular);
+                xFont = new XFont(FONT_NAME, 6, XFontStyleEx.Regular);
 
                 string headerTitle = string.Format("{0} {1}", title, reportTime.ToString("yyyy-MM-dd HH:mm:ss"));
                     
