@@ -13,13 +13,11 @@ namespace MP4000Tester.Tests
         [Fact]
         public void LoggerWritesLevelLocationAndMessageToTheDaysFile()
         {
-            string folder = TestHelpers.NewTempFolder("logtest");
-            LogSettings.Instance.LogFilesPath = folder;
+            string file = Path.Combine(LogSettings.Instance.LogFilesPath, string.Format("{0}_{1}.txt", LogSettings.Instance.LogFileName, DateTime.Now.ToString("yyyy-MM-dd")));
 
             ILog log = LogManager.GetLogger("LoggingTests");
             log.LocWarning("LoggingTests.Run", "the pump stopped");
 
-            string file = Path.Combine(folder, string.Format("{0}_{1}.txt", LogSettings.Instance.LogFileName, DateTime.Now.ToString("yyyy-MM-dd")));
             string text = TestHelpers.WaitFor(() => File.Exists(file) && File.ReadAllText(file).Contains("the pump stopped") ? File.ReadAllText(file) : null);
 
             Assert.Contains("LoggingTests.Run [LoggingTests]", text);

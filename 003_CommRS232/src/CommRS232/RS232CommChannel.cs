@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Threading;
 using CommCore;
-using Util;
+using SELTEVIA.Util.Logging;
 
 namespace CommRS232 {
     /// <summary>
@@ -30,7 +30,7 @@ namespace CommRS232 {
 
     public sealed class RS232CommChannel : CommChannel {
 
-        private readonly Log m_log;
+        private readonly ILog m_log;
         private readonly int m_portNo;
         private readonly SerialPort m_port;
         /// <summary>
@@ -153,7 +153,7 @@ namespace CommRS232 {
                 // Opening twice only logs an error and returns false; the settings and the read
                 // thread are left untouched.
                 if (m_port .IsOpen == true) {
-                    m_log.Error("OnOpen", "RS232 comm channel " + m_port.PortName + " already opened, call Close first");
+                    m_log.LocError("OnOpen", "RS232 comm channel " + m_port.PortName + " already opened, call Close first");
                 }else {
 
                     // Every open resets the line to 19200 baud, 8 data bits, no parity, one stop
@@ -170,9 +170,13 @@ namespace CommRS232 {
                     // that wait.
                     m_port .ReadTimeout = -1;
                     m_port.WriteTimeout = 5000;
-                    m_port .ReceivedBytesThreshold = 1;
-                    m_port .ParityReplace = 0;
-                    m_port.DiscardNull = false;
+                    try {
+                        m_port .ReceivedBytesThreshold = 1;
+                        m_port .ParityReplace = 0;
+                        m_port.DiscardNull = false;
+                    } catch (NotImplementedException) {
+                        // Mono's SerialPort has none of these three; it reads byte by byte anyway.
+                    }
 
                     m_port.Open();
                     // The handler is attached only after Open succeeds, so a failed open leaves
@@ -184,11 +188,11 @@ namespace CommRS232 {
                     // A background thread doesn't keep the process alive if Close is never called.
                     m_readThread.IsBackground = true;
                     m_readThread.Start();
-                    m_log.Info("OnOpen", "RS232 comm channel " + m_port.PortName + " opened");
+                    m_log.LocInfo("OnOpen", "RS232 comm channel " + m_port.PortName + " opened");
                     result = true;
                 }
             }catch(Exception ex) {
-                m_log.Error("OnOpen", "Failed to open RS232 comm channel " + m_port .PortName, ex);
+                m_log.LocError("OnOpen", "Failed to open RS232 comm channel " + m_port .PortName, ex);
             }
             return result;
         }
@@ -205,16 +209,16 @@ namespace CommRS232 {
                     // Waits at most one second for the read thread; on timeout it only logs a
                     // warning and close still counts as successful.
                     if (m_readThread.Join(1000) == false) {
-                        m_log.Warning("OnClose", "Read thread did not terminate (Join failed)");
+                        m_log.LocWarning("OnClose", "Read thread did not terminate (Join failed)");
                     }
                     m_readThread = null;
-                    m_log.Info("OnClose", "RS232 comm channel " + m_port.PortName + " closed");
+                    m_log.LocInfo("OnClose", "RS232 comm channel " + m_port.PortName + " closed");
                     result = true;
                 } catch (Exception ex) {
-                    m_log.Error("OnClose", "Failed to close RS232 comm channel " + m_port.PortName, ex);
+                    m_log.LocError("OnClose", "Failed to close RS232 comm channel " + m_port.PortName, ex);
                 }
             }else {
-                m_log.Warning("OnClose", "RS232 comm channel " + m_port.PortName + " already closed");
+                m_log.LocWarning("OnClose", "RS232 comm channel " + m_port.PortName + " already closed");
             }
             return result;
         }
@@ -230,7 +234,7 @@ namespace CommRS232 {
             Byte[] buffer = new Byte[512];
             bool nodataReceived = false;
 
-            m_log.Debug("ReadThread", "Read thread started");
+            m_log.LocDebug("ReadThread", "Read thread started");
             while (m_port.IsOpen == true) {
                 try {
                     int numBytesRead = m_port.Read(buffer, 0, buffer.Length);
@@ -241,7 +245,7 @@ namespace CommRS232 {
                         // The zero-byte warning is logged once per run of empty reads and is
                         // logged again only after data arrives.
                         if (nodataReceived == false) {
-                            m_log.Warning("ReadThread", "Read returned, but no bytes was read!");
+                            m_log.LocWarning("ReadThread", "Read returned, but no bytes was read!");
                             nodataReceived = true;
                         }
                     }
@@ -249,15 +253,15 @@ namespace CommRS232 {
                     // Errors raised by closing the port are not logged; the loop condition then
                     // ends the thread.
                     if (m_port.IsOpen == true) {
-                        m_log.Error("ReadThread", "Read error", ex);
+                        m_log.LocError("ReadThread", "Read error", ex);
                     }
                 }
             }
-            m_log.Debug("ReadThread", "Read thread stopped");
+            m_log.LocDebug("ReadThread", "Read thread stopped");
         }
 
         private void m_port_ErrorReceived(object sender, SerialErrorReceivedEventArgs e) {
-            m_log.Debug("m_port_ErrorReceived", "Error received from serial port: " + e.EventType);
+            m_log.LocDebug("m_port_ErrorReceived", "Error received from serial port: " + e.EventType);
         }
     }
 }

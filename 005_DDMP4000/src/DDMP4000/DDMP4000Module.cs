@@ -7,7 +7,8 @@ using CommRS232;
 using DDCore;
 using Interfaces;
 using Interfaces.Items;
-using Util;
+using JalsaVia.Util;
+using SELTEVIA.Util.Logging;
 using JALBERIO;
 
 using System.Runtime.CompilerServices;
@@ -51,7 +52,7 @@ using System.Runtime.CompilerServices;
             /// </summary>
             private const int RETRY_COUNT = 2;
 
-            private readonly Log m_log;
+            private readonly ILog m_log;
             private readonly CP2P m_cp2p;
             private readonly CPSystemProtocol m_cp2pSystem;
             private readonly MP4000Protocol m_mp4000Protocol;
@@ -104,11 +105,11 @@ using System.Runtime.CompilerServices;
                 {
                     rs232CommChannel = Channel as RS232CommChannel;
                     rs232CommChannel.BaudRate = 38400;
-                    rs232CommChannel.Parity = Parity.parityNone;
-                    rs232CommChannel.StopBits = StopBits.stopBits1;
+                    rs232CommChannel.Parity = Parity.None;
+                    rs232CommChannel.StopBits = StopBits.One;
                 }
 
-                status = ConnectionStatus.Success;
+                status = ConnectionStatus.DeviceConnected;
             }
 
             private enum RequestType

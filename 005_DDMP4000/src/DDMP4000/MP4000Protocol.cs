@@ -3,7 +3,7 @@ using CommCore;
 using CPComm;
 using DDCore;
 using Interfaces.Items;
-using Util;
+using SELTEVIA.Util.Logging;
 using Interfaces;
 namespace DDMP4000
 {
@@ -23,7 +23,7 @@ namespace DDMP4000
         private const int READ_REPORT_FILE_SECTION_TIMEOUT = 30000;
         private const int FILE_READY_TIMEOUT = 1000;
 
-        private readonly Log m_log;
+        private readonly ILog m_log;
         private readonly CPDataFormatFunctionalityCmdProtocol m_funcFieldTester;
 
         private readonly CommChannelBuffer m_txData;
@@ -51,7 +51,7 @@ namespace DDMP4000
             // Waits for the dedicated mode response, not an echo of the command.
             if (!m_funcFieldTester.SendAndReceiveMsg((byte)GenericDataFormatFieldTesterCmd.SetFieldTesterMode, (byte)GenericDataFormatFieldTesterCmd.FieldTesterModeResponse, m_txData, m_rxData, SET_FIELD_TESTER_MODE_TIMEOUT))
             {
-                m_log.Warning("SetFieldTesterMode", "Failed to set field tester mode");
+                m_log.LocWarning("SetFieldTesterMode", "Failed to set field tester mode");
                 return false;
             }
             return true;
@@ -86,7 +86,7 @@ namespace DDMP4000
             }
             else
             {
-                m_log.Warning("TestItems", "Failed to TestItems");
+                m_log.LocWarning("TestItems", "Failed to TestItems");
                 return false;
             }
         }
@@ -105,7 +105,7 @@ namespace DDMP4000
             // An unlisted type adds no selector byte, so the text would be sent without one.
             switch (type)
             {
-                case OperatorSetTextType.JobName:
+                case OperatorSetTextType.DealerName:
                     m_txData.AddByte((byte)SetTextType.ProgramTitle);
                     break;
 
@@ -113,7 +113,7 @@ namespace DDMP4000
                     m_txData.AddByte((byte)SetTextType.OperatorName);
                     break;
 
-                case OperatorSetTextType.TestName:
+                case OperatorSetTextType.OperatorComment:
                     m_txData.AddByte((byte)SetTextType.TestTitle);
                     break;
             }
@@ -123,10 +123,10 @@ namespace DDMP4000
             
             if (m_funcFieldTester.SendNoAck((byte)GenericDataFormatFieldTesterCmd.SetTextCmd, m_txData))
             {
-                m_log.Info("SetText", "Set text: " + text);
+                m_log.LocInfo("SetText", "Set text: " + text);
                 return true;
             }
-            m_log.Warning("SetText", "Failed to SetText");
+            m_log.LocWarning("SetText", "Failed to SetText");
             return false;
         }
 
@@ -173,7 +173,7 @@ namespace DDMP4000
             }
             else
             {
-                m_log.Warning("TestItems", "Failed to start test");
+                m_log.LocWarning("TestItems", "Failed to start test");
                 return false;
             }
         }
@@ -220,7 +220,7 @@ namespace DDMP4000
                 resultItem.StateText = m_rxData.GetString(4, m_rxData.Count - 4);
                 return true;
             }
-            m_log.Warning("TestResult", "Failed TestResult");
+            m_log.LocWarning("TestResult", "Failed TestResult");
             return false;
         }
 
@@ -279,7 +279,7 @@ namespace DDMP4000
                             else
                             {
                                 readLength = 0; //To exit the while loop
-                                m_log.Warning("TestReport", "Failed TestReport");
+                                m_log.LocWarning("TestReport", "Failed TestReport");
                                 return false;
                             }
                         }
@@ -287,19 +287,19 @@ namespace DDMP4000
                     }
                     else
                     {
-                        m_log.Info("TestReport", "No report found");
+                        m_log.LocInfo("TestReport", "No report found");
                         return false;
                     }
                 }
                 else
                 {
-                    m_log.Warning("TestReport", "Failed TestReport");
+                    m_log.LocWarning("TestReport", "Failed TestReport");
                     return false;
                 }
             }
             else
             {
-                m_log.Warning("TestReport", "Failed TestReport, no report ready");
+                m_log.LocWarning("TestReport", "Failed TestReport, no report ready");
                 return false;
             }
             return true;
@@ -338,13 +338,13 @@ namespace DDMP4000
                 }                
                 else
                 {
-                    m_log.Warning("ReportFileReady", "Failed to receive report file ready");
+                    m_log.LocWarning("ReportFileReady", "Failed to receive report file ready");
                     return false;
                 }
             }
             else
             {
-                m_log.Warning("ReportFileReady", "Failed to receive report file ready");
+                m_log.LocWarning("ReportFileReady", "Failed to receive report file ready");
                 return false;
             }
             return true;
@@ -360,7 +360,7 @@ namespace DDMP4000
             m_txData.AddByte(userResponse);
             if (!m_funcFieldTester.SendNoAck((byte)GenericDataFormatFieldTesterCmd.SendUserResponse, m_txData))
             {
-                m_log.Warning("ReportFileReady", "Failed to send user response");
+                m_log.LocWarning("ReportFileReady", "Failed to send user response");
                 return false;
             }
             return true;

@@ -1,6 +1,6 @@
 namespace Common
 {
-    public sealed class DealerSettings : Util.PersistentSettings
+    public sealed class DealerSettings : SELTEVIA.Util.Configuration.PersistentSettings
     {
         private static DealerSettings m_instance;
 

@@ -2,7 +2,7 @@ using System;
 
 namespace Common
 {
-    public sealed class SystemSettings : Util.PersistentSettings
+    public sealed class SystemSettings : SELTEVIA.Util.Configuration.PersistentSettings
     {
         public enum TemperatureUnits
         {
