@@ -348,14 +348,6 @@ namespace MP4000Tester.Tests
             return Path.Combine(SELTEVIA.Util.Configuration.ApplicationPaths.GetPath(Environment.SpecialFolder.ApplicationData, ""), name + ".settings");
         }
 
-        /// <summary>
-        /// What a new start of the program does: the settings class is made again from its file.
-        /// </summary>
-        private static void Restart(Type settings)
-        {
-            settings.TypeInitializer.Invoke(null, null);
-        }
-
         [Fact]
         public void SettingsKeepTheirValuesAcrossARestart()
         {
@@ -366,8 +358,8 @@ namespace MP4000Tester.Tests
             SystemSettings.TemperatureUnit = SystemSettings.TemperatureUnits.Fahrenheit;
             try
             {
-                Restart(typeof(DealerSettings));
-                Restart(typeof(SystemSettings));
+                TestHelpers.Restart(typeof(DealerSettings));
+                TestHelpers.Restart(typeof(SystemSettings));
 
                 Assert.Equal("Cool Dealer", DealerSettings.DealerName);
                 Assert.Equal("Ann", DealerSettings.OperatorName);
@@ -412,7 +404,7 @@ namespace MP4000Tester.Tests
             SystemSettings.TemperatureUnit = SystemSettings.TemperatureUnits.Fahrenheit;
             File.WriteAllText(SettingsFile("SystemSettings"), File.ReadAllText(SettingsFile("SystemSettings")).Replace("TemperatureUnit=Fahrenheit", "TemperatureUnit=Kelvin"));
 
-            Restart(typeof(SystemSettings));
+            TestHelpers.Restart(typeof(SystemSettings));
 
             Assert.Equal(SystemSettings.TemperatureUnits.Celsius, SystemSettings.TemperatureUnit);
         }

@@ -428,8 +428,9 @@ namespace MP4000Tester.Tests
             {
                 using (ModalWatcher dialogs = new ModalWatcher())
                 {
-                    dialogs.FileDialog = dialog =>
+                    dialogs.OnForm = dialog =>
                     {
+                        if (dialog.GetType().FullName != "System.Windows.Forms.CommonDialog+DialogForm") return;
                         dialog.Controls.OfType<ComboBox>().First(c => c.Text == "report.pdf").Text = path;
                         ((Button)dialog.AcceptButton).PerformClick();
                     };

@@ -10,6 +10,10 @@ namespace MP4000Tester.Tests
     internal sealed class LoopbackChannel : CommChannel
     {
         public LoopbackChannel Peer;
+        /// <summary>
+        /// Every write fails, as on a broken line.
+        /// </summary>
+        public bool Broken;
         public readonly List<byte[]> Written = new List<byte[]>();
 
         public static LoopbackChannel[] Pair()
@@ -33,6 +37,7 @@ namespace MP4000Tester.Tests
 
         protected override void OnWrite(byte[] data, int offset, int count)
         {
+            if (Broken) throw new System.IO.IOException("The line is broken.");
             byte[] copy = new byte[count];
             Array.Copy(data, offset, copy, 0, count);
             if (Peer != null) Peer.Receive(copy);

@@ -57,6 +57,14 @@ namespace MP4000Tester.Tests
             }
         }
 
+        /// <summary>
+        /// What a new start of the program does to a settings class: it is made again from its file.
+        /// </summary>
+        public static void Restart(Type settings)
+        {
+            settings.TypeInitializer.Invoke(null, null);
+        }
+
         public static string NewTempFolder(string prefix)
         {
             string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), prefix + "-" + Guid.NewGuid().ToString("N"));

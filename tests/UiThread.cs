@@ -44,13 +44,13 @@ namespace MP4000Tester.Tests
 
     /// <summary>
     /// Answers the modal boxes that come up on the UI thread while it is pumped: records each
-    /// message box as "caption: text" and closes it, and hands file dialogs to a handler.
+    /// message box as "caption: text" and closes it, and hands every other open form to OnForm.
     /// </summary>
     internal sealed class ModalWatcher : IDisposable
     {
         private readonly System.Windows.Forms.Timer m_timer = new System.Windows.Forms.Timer { Interval = 50 };
         public readonly List<string> MessageBoxes = new List<string>();
-        public Action<Form> FileDialog;
+        public Action<Form> OnForm;
 
         public ModalWatcher()
         {
@@ -70,9 +70,9 @@ namespace MP4000Tester.Tests
                     MessageBoxes.Add(form.Text + ": " + text.GetValue(form));
                     form.Close();
                 }
-                else if (type == "System.Windows.Forms.CommonDialog+DialogForm" && FileDialog != null)
+                else if (OnForm != null)
                 {
-                    FileDialog(form);
+                    OnForm(form);
                 }
             }
         }

@@ -9,11 +9,17 @@ namespace Util
 	public static class Directories
 	{
 		/// <summary>
-		/// The test report files, in "My Documents\MP-4000 Tester\Test Log Files" as on the handheld.
+		/// The test report files, in "My Documents\MP-4000 Tester\Test Log Files" as on the handheld;
+		/// created when missing.
 		/// </summary>
 		public static string TestLogFilesPath
 		{
-			get { return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "MP-4000 Tester"), "Test Log Files"); }
+			get
+			{
+				string path = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "MP-4000 Tester"), "Test Log Files");
+				Directory.CreateDirectory(path);
+				return path;
+			}
 		}
 	}
 }

@@ -1,6 +1,6 @@
 using Common;
 using DDMP4000;
-using Util;
+using SELTEVIA.Util.Logging;
 
 namespace MP_4000Gui
 {
@@ -18,7 +18,7 @@ namespace MP_4000Gui
         /// <summary>
         /// Log
         /// </summary>
-        private readonly Log m_log;
+        private readonly ILog m_log;
 
         /// <summary>
         /// Module

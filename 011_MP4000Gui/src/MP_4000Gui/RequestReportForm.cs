@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using Interfaces;
 using Interfaces.Items;
 using Util;
-using DDMP4000.Module;
+using static DDMP4000.Module;
 using CommonUI;
 
 namespace MP_4000Gui
@@ -193,10 +193,10 @@ namespace MP_4000Gui
                 // Request next parameter
                 if (m_textType == OperatorSetTextType.DealerName)
                 {
-                    m_textType = OperatorSetTextType.OperatorCode;
+                    m_textType = OperatorSetTextType.OperatorName;
                     DeviceDriver.DeviceSetText(m_textType, operatorInputControl1.OperatorName, Common.DealerSettings.TesterMode);
                 }
-                else if (m_textType == OperatorSetTextType.OperatorCode)
+                else if (m_textType == OperatorSetTextType.OperatorName)
                 {
                     m_textType = OperatorSetTextType.OperatorComment;
                     DeviceDriver.DeviceSetText(m_textType, operatorInputControl1.OperatorComment, Common.DealerSettings.TesterMode);
@@ -301,7 +301,7 @@ namespace MP_4000Gui
             this.operatorInputControl1 = new CommonUI.OperatorInputControl();
             this.btnStart = new CommonUI.CustomButtonCtrl();
             this.btnBack = new CommonUI.CustomButtonCtrl();
-            this.progress = new CommonUI.CustomProgressBarCtrl();
+            this.progress = new JalsaVia.Util.UI.ProgressBarCtrl();
             this.timerTimeout = new System.Windows.Forms.Timer();
             this.timerBusy = new System.Windows.Forms.Timer();
             this.lblGenerating = new System.Windows.Forms.Label();
@@ -400,7 +400,7 @@ namespace MP_4000Gui
         private OperatorInputControl operatorInputControl1;
         private CustomButtonCtrl btnStart;
         private CustomButtonCtrl btnBack;
-        private CustomProgressBarCtrl progress;
+        private JalsaVia.Util.UI.ProgressBarCtrl progress;
         private Timer timerTimeout;
         private Timer timerBusy;
         private Label lblGenerating;

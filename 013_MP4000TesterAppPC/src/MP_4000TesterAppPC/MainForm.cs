@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using CommonUI;
 using Util;
+using MP_4000TesterApp;
 
 namespace MP_4000TesterAppPC
 {
@@ -26,7 +27,7 @@ namespace MP_4000TesterAppPC
         private void MainForm_Load(object sender, EventArgs e)
         {
             // The version "1.3" is hardcoded here and in the title; both must change together.
-            m_log.Info("MainForm_Load", string.Format("Application version {0} loading.", "1.3"));
+            m_log.LocInfo("MainForm_Load", string.Format("Application version {0} loading.", "1.3"));
             this.Text = string.Format("{0} v. {1}", this.Text, "1.3");
             MsgBox.GetInstance().ShowMsgBox += new MsgBox.ShowMsgBoxEventHandler(MainForm_ShowMsgBox);
         }
