@@ -88,6 +88,29 @@ namespace MP4000Tester.Tests
         }
 
         [Fact]
+        public void WithoutTheControllerTheFieldTestOffersTheConnectionFailedReport()
+        {
+            UiThread.Run(() =>
+            {
+                SystemSettings.COMPort = 9;
+                try
+                {
+                    using (MsgBoxAnswers boxes = new MsgBoxAnswers(e => MsgBoxResult.No))
+                    using (TestMainForm form = new TestMainForm())
+                    {
+                        form.Show();
+                        TestHelpers.WaitUntil(() => !form.Visible);
+                        Assert.Equal("YesNo: Connection to the controller failed.\r\n\r\nGenerate connection failed report?", boxes.Asked.Single());
+                    }
+                }
+                finally
+                {
+                    SystemSettings.COMPort = 1;
+                }
+            });
+        }
+
+        [Fact]
         public void ReportStoresEachPerformedItemsReportAndCountsThem()
         {
             UiThread.Run(() =>
@@ -325,7 +348,6 @@ namespace MP4000Tester.Tests
                     // A change not applied yet disables Adjust System Clock, which 'a' presses.
                     TestHelpers.Find<RadioButton>(settings, "rbDateTimeFormat2").Checked = true;
                     Press(settings, Keys.A);
-                    TestHelpers.WaitUntil(() => true);
                     Assert.False(clockShown);
                 }
             });
