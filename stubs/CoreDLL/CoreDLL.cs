@@ -10,7 +10,7 @@ namespace MP_4000TesterApp
 {
     internal static class CoreDLL
     {
-        public static string ClockFile
+        private static string ClockFile
         {
             get { return Environment.GetEnvironmentVariable("PSION_CLOCK_FILE") ?? Path.Combine(Path.GetTempPath(), "psion-system-clock.txt"); }
         }

@@ -99,8 +99,9 @@ namespace MP4000Controller
                     return GenericDataFormatFieldTesterCmd.GetTestItemsResponse;
 
                 case GenericDataFormatFieldTesterCmd.GetTextItemName:
+                    TestItem named = Find(rx);
                     tx.AddUShort((ushort)rx.GetShort(0));
-                    tx.AddString(Find(rx) != null ? Find(rx).Name : "");
+                    tx.AddString(named != null ? named.Name : "");
                     return GenericDataFormatFieldTesterCmd.GetTextItemNameResponse;
 
                 case GenericDataFormatFieldTesterCmd.StartTestCmd:
