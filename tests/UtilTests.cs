@@ -18,7 +18,20 @@ namespace MP4000Tester.Tests
             ILog log = LogManager.GetLogger("LoggingTests");
             log.LocWarning("LoggingTests.Run", "the pump stopped");
 
-            string text = TestHelpers.WaitFor(() => File.Exists(file) && File.ReadAllText(file).Contains("the pump stopped") ? File.ReadAllText(file) : null);
+            // Read so that the log thread can go on appending: under Mono a read that shares the file
+            // for reading only makes that append fail, and the entry is dropped.
+            string text = TestHelpers.WaitFor(() =>
+            {
+                if (!File.Exists(file))
+                {
+                    return null;
+                }
+                using (StreamReader reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    string all = reader.ReadToEnd();
+                    return all.Contains("the pump stopped") ? all : null;
+                }
+            });
 
             Assert.Contains("LoggingTests.Run [LoggingTests]", text);
             Assert.Contains("WARNING: the pump stopped", text);
