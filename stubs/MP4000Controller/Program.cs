@@ -105,13 +105,15 @@ namespace MP4000Controller
                     return GenericDataFormatFieldTesterCmd.GetTextItemNameResponse;
 
                 case GenericDataFormatFieldTesterCmd.StartTestCmd:
-                    StartTest(Find(rx));
-                    AddProgress(rx, tx);
+                    TestItem started = Find(rx);
+                    StartTest(started);
+                    AddProgress(started, rx, tx);
                     return GenericDataFormatFieldTesterCmd.TestProgressMsg;
 
                 case GenericDataFormatFieldTesterCmd.GetTestProgress:
-                    Advance(Find(rx));
-                    AddProgress(rx, tx);
+                    TestItem polled = Find(rx);
+                    Advance(polled);
+                    AddProgress(polled, rx, tx);
                     return GenericDataFormatFieldTesterCmd.TestProgressMsg;
 
                 case GenericDataFormatFieldTesterCmd.SendUserResponse:
@@ -194,9 +196,8 @@ namespace MP4000Controller
             }
         }
 
-        private void AddProgress(CommChannelBuffer rx, CommChannelBuffer tx)
+        private static void AddProgress(TestItem item, CommChannelBuffer rx, CommChannelBuffer tx)
         {
-            TestItem item = Find(rx);
             tx.AddUShort((ushort)rx.GetShort(0));
             if (item == null)
             {
