@@ -35,6 +35,66 @@ namespace MP4000Tester.Tests
 
             Assert.Contains("LoggingTests.Run [LoggingTests]", text);
             Assert.Contains("WARNING: the pump stopped", text);
+
+            // With file logging off, an entry shown on the console stays out of the file.
+            TextWriter console = Console.Out;
+            StringWriter shown = new StringWriter();
+            TextWriter synchronizedShown = TextWriter.Synchronized(shown);
+            Console.SetOut(synchronizedShown);
+            // Marked, as the day's file outlives a run.
+            string stopped = "the fan stopped " + Guid.NewGuid();
+            LogManager.LogToConsole = true;
+            LogSettings.Instance.LogToFile = false;
+            try
+            {
+                log.LocWarning("LoggingTests.Run", stopped);
+                TestHelpers.WaitUntil(() => { lock (synchronizedShown) return shown.ToString().Contains(stopped); });
+            }
+            finally
+            {
+                LogSettings.Instance.LogToFile = true;
+                LogManager.LogToConsole = false;
+                Console.SetOut(console);
+            }
+            string runs = "the fan runs " + Guid.NewGuid();
+            log.LocWarning("LoggingTests.Run", runs);
+            text = TestHelpers.WaitFor(() =>
+            {
+                using (StreamReader reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    string all = reader.ReadToEnd();
+                    return all.Contains(runs) ? all : null;
+                }
+            });
+            Assert.DoesNotContain(stopped, text);
+        }
+
+        [Fact]
+        public void ASubscriberMayWaitForAThreadThatSubscribes()
+        {
+            ILog log = LogManager.GetLogger("LoggingTests");
+            bool? joined = null;
+            LogManager.LogEntryEventHandler other = entries => { };
+            LogManager.LogEntryEventHandler waiting = entries =>
+            {
+                // Once, on the logging thread: wait for a thread that subscribes and leaves again.
+                if (joined != null || Thread.CurrentThread.Name != typeof(LogManager).FullName) return;
+                Thread thread = new Thread(() => { LogManager.LogEntriesAvailable += other; LogManager.LogEntriesAvailable -= other; });
+                thread.Start();
+                joined = thread.Join(5000);
+            };
+            LogManager.LogEntriesAvailable += waiting;
+            try
+            {
+                // More than five at once, so that they are delivered in a batch.
+                for (int i = 0; i < 10; i++) log.LocInfo("LoggingTests.Subscribers", "entry " + i);
+                TestHelpers.WaitUntil(() => joined != null, 20000);
+                Assert.True(joined);
+            }
+            finally
+            {
+                LogManager.LogEntriesAvailable -= waiting;
+            }
         }
 
         [Fact]

@@ -307,7 +307,9 @@ namespace SELTEVIA.Util.Logging
 			{
 				// Without subscribers the cache is kept, trimmed to 500 entries, and delivered
 				// when a subscriber attaches.
-				if (LogEntriesAvailableImpl != null)
+				// Read once, so a subscriber leaving after the check cannot lose the batch.
+				LogEntryEventHandler handler = LogEntriesAvailableImpl;
+				if (handler != null)
 				{
 					LogEntry[] les;
 
@@ -319,7 +321,7 @@ namespace SELTEVIA.Util.Logging
 
 					// Subscribers are called outside the cache lock on the logging thread;
 					// anything they throw is swallowed below.
-					LogEntriesAvailableImpl(les);
+					handler(les);
 				}
 			}
 			catch (Exception)
@@ -348,12 +350,13 @@ namespace SELTEVIA.Util.Logging
 				lock (m_cachedLogQueue)
 				{
 					m_cachedLogQueue.Enqueue(entry);
-					// Delivers in batches once more than 5 entries are cached; the rest goes out
-					// after the queue is drained.
-					if (m_cachedLogQueue.Count > 5)
-					{
-						HandleCache();
-					}
+				}
+				// Delivers in batches once more than 5 entries are cached, outside the cache lock
+				// so that subscribers never run under it; the rest goes out after the queue is
+				// drained.
+				if (m_cachedLogQueue.Count > 5)
+				{
+					HandleCache();
 				}
 
 				if (LogToConsole || LogSettings.Instance.LogToFile)
@@ -406,15 +409,18 @@ namespace SELTEVIA.Util.Logging
 					{
 					}
 
-					try
+					if (LogSettings.Instance.LogToFile)
 					{
-						File.AppendAllText(tmp, line.ToString());
-					}
-					catch (DirectoryNotFoundException)
-					{
-						// this is a weird situation, but it has been reported...
-						Directory.CreateDirectory(LogSettings.Instance.LogFilesPath);
-						File.AppendAllText(tmp, line.ToString());
+						try
+						{
+							File.AppendAllText(tmp, line.ToString());
+						}
+						catch (DirectoryNotFoundException)
+						{
+							// this is a weird situation, but it has been reported...
+							Directory.CreateDirectory(LogSettings.Instance.LogFilesPath);
+							File.AppendAllText(tmp, line.ToString());
+						}
 					}
 
 					// Cleanup runs for the first written entry, then every 5000 entries, or after

@@ -101,7 +101,7 @@ namespace SELTEVIA.Util.Logging
 			{
 				if (value == null)
 				{
-					throw new ArgumentNullException("Must be a valid file name.", "value");
+					throw new ArgumentNullException("value", "Must be a valid file name.");
 				}
 
 				if (value.Length == 0)
@@ -130,7 +130,7 @@ namespace SELTEVIA.Util.Logging
 			{
 				if (value == null)
 				{
-					throw new ArgumentNullException("Must be a valid path.", "value");
+					throw new ArgumentNullException("value", "Must be a valid path.");
 				}
 
 				if (value.Length == 0)
