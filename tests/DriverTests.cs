@@ -241,6 +241,32 @@ namespace MP4000Tester.Tests
                 Module.Disconnect();
             }
         }
+
+        [Fact]
+        public void AnItemWhoseNameDoesNotComeFailsTheList()
+        {
+            // A scripted controller that lists item 5 and never answers the name query.
+            LoopbackChannel[] channels = LoopbackChannel.Pair();
+            CP2P controller = new CP2P();
+            controller.Open(0, 0, channels[1]);
+            controller.MessageReceived += payload =>
+            {
+                if (payload[1] == (byte)GenericDataFormatFieldTesterCmd.GetTestItems)
+                    controller.Send(new byte[] { payload[0], (byte)GenericDataFormatFieldTesterCmd.GetTestItemsResponse, 1, 0, 5, 0 });
+            };
+
+            Connect(channels[0]);
+            try
+            {
+                DeviceTestItemsEventArgs items = Await<DeviceTestItemsEventArgs>(h => D.GetDeviceTestItemsCompleted += h, h => D.GetDeviceTestItemsCompleted -= h, () => D.GetDeviceTestItems());
+
+                Assert.False(items.Success);
+            }
+            finally
+            {
+                Module.Disconnect();
+            }
+        }
     }
 
     public class ProtocolTests

@@ -76,9 +76,12 @@ namespace DDMP4000
                     m_txData.Clear();
                     m_txData.AddUShort((ushort)itemId);
                     CommChannelBuffer rxData = new CommChannelBuffer(m_funcFieldTester.MaxDataLength, true);
-                    // The name query's result is ignored; a failed query still adds the item with
-                    // whatever the fresh buffer contains.
-                    m_funcFieldTester.SendAndReceiveMsg((byte)GenericDataFormatFieldTesterCmd.GetTextItemName, (byte)GenericDataFormatFieldTesterCmd.GetTextItemNameResponse, m_txData, rxData, DEFAULT_TIMEOUT);                    
+                    // A failed name query fails the whole list, as a failed id query does.
+                    if (!m_funcFieldTester.SendAndReceiveMsg((byte)GenericDataFormatFieldTesterCmd.GetTextItemName, (byte)GenericDataFormatFieldTesterCmd.GetTextItemNameResponse, m_txData, rxData, DEFAULT_TIMEOUT))
+                    {
+                        m_log.LocWarning("TestItems", "Failed to get test item name");
+                        return false;
+                    }
                     testItems.Add(new TestItem(itemId, rxData.GetString(2, rxData.Count - 2)));
                 }
 
