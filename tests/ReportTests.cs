@@ -19,6 +19,8 @@ namespace MP4000Tester.Tests
             Assert.Contains("DeviceID:    DEV-17", text);
             Assert.Contains("ContainerID: CONT-4", text);
             Assert.Contains("ControllerID:        CTRL-9", text);
+            // The run mode and the result, which the check value covers, are shown.
+            Assert.Contains("RunMode:    0                             TestResult:  PASSED", text);
             Assert.Contains("CheckValue:          " + item.CheckValue(), text);
             Assert.Contains("<none>", text);
         }
@@ -46,8 +48,9 @@ namespace MP4000Tester.Tests
                 Assert.Contains("Communication cable is properly connected in both ends? (No)", text);
                 Assert.Contains("DealerName:    Dealer A", text);
                 Assert.Contains("OperatorName:  Operator B", text);
-                // No controller serial number: the device's stands in.
+                // No controller serial number: the device's stands in, in the check value too.
                 Assert.Contains("ControllerID:        DEV-1", text);
+                Assert.Contains("CheckValue:          " + new FieldTestItem("DEV-1", "CONT-1", false, "DEV-1").CheckValue(), text);
             }
             finally
             {

@@ -59,6 +59,8 @@ namespace FieldTestReport
 			// Values longer than 28 characters push that column to the right.
 			report.Append(String.Format("DeviceType: {0, -28}  DeviceID:    {1}\r\n", m_testItem.DeviceType.ToString(), m_testItem.DeviceSerialNo));
 			report.Append(String.Format("TestType:   {0, -28}  ContainerID: {1}\r\n", m_testItem.TestType, m_testItem.ContainerId));
+			// The run mode and the result are printed, as the check value depends on them.
+			report.Append(String.Format("RunMode:    {0, -28}  TestResult:  {1}\r\n", m_testItem.RunMode, m_testItem.TestResultString.ToUpperInvariant()));
 			
 			report.Append("\r\n");
 			report.Append("--Details---------------------------------------------------------------\r\n" +
@@ -203,13 +205,14 @@ namespace FieldTestReport
 			report.Append(String.Format("ControllerModel:     {0}\r\n", "CM-4000"));
 
 			// Controller ID - fetched from the current device item
-			// If no controller id is given then use the device serial no.
+			// If no controller id is given then use the device serial no., in the check value too.
 			if (m_testItem.ControllerSerialNo != "")
 			{
 				report.Append(String.Format("ControllerID:        {0}\r\n", m_testItem.ControllerSerialNo));
 			}
 			else
 			{
+				m_testItem.ControllerSerialNo = m_testItem.DeviceSerialNo;
 				report.Append(String.Format("ControllerID:        {0}\r\n", m_testItem.DeviceSerialNo));
 				}
 
