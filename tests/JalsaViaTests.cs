@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -347,6 +348,16 @@ namespace MP4000Tester.Tests
                             Assert.Equal("Reading", label.Text);
                             Assert.Equal(25, bar.Percent);
                             Assert.Equal(25, new Commands().ProgressPercent);
+
+                            // Painted again after the control has grown, the bar reaches its new
+                            // right border.
+                            bar.DrawToBitmap(new Bitmap(bar.Width, bar.Height), bar.ClientRectangle);
+                            ctrl.Width += 100;
+                            using (Bitmap shot = new Bitmap(bar.Width, bar.Height))
+                            {
+                                bar.DrawToBitmap(shot, bar.ClientRectangle);
+                                Assert.Equal(SystemColors.ControlDarkDark.ToArgb(), shot.GetPixel(bar.Width - 1, bar.Height / 2).ToArgb());
+                            }
 
                             reporter.IndicateProgress();
                             Assert.False(bar.PercentMode);

@@ -17,6 +17,11 @@ namespace JalsaVia
 			{
 				components.Dispose();
 			}
+			// The shared link outlives this control.
+			if (disposing)
+			{
+				m_link.DeleteTestFilesResult -= m_link_DeleteTestFilesResult;
+			}
 			base.Dispose(disposing);
 		}
 

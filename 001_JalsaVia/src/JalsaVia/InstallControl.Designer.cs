@@ -17,6 +17,11 @@ namespace JalsaVia
 			{
 				components.Dispose();
 			}
+			// The shared link outlives this control.
+			if (disposing)
+			{
+				m_link.CopyApplicationResult -= m_link_CopyApplicationResult;
+			}
 			base.Dispose(disposing);
 		}
 

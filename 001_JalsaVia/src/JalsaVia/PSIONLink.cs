@@ -543,10 +543,11 @@ namespace JalsaVia
 
             // The change event fires only when the state actually flips, and it runs on this
             // background thread.
-            bool raiseEvents = (isConnected != m_isConnected);
+            bool raiseEvents;
 
             lock (this)
             {
+                raiseEvents = (isConnected != m_isConnected);
                 m_isConnected = isConnected;
             }
 

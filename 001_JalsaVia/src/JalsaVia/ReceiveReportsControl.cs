@@ -107,6 +107,11 @@ namespace JalsaVia
             {
                 components.Dispose();
             }
+            // The shared link outlives this control.
+            if (disposing)
+            {
+                m_link.CopyTestFilesResult -= m_link_CopyTestFilesResult;
+            }
             base.Dispose(disposing);
         }
 

@@ -492,8 +492,7 @@ namespace JalsaVia.Util
         {
             m_percentMode = true;
 
-            // When reportChanged is false, the new value is not stored at all. The call only
-            // switches to percent mode.
+            // When reportChanged is false, the new value is stored without a changed event.
             float clippedPercent;
             // Clip the input percent to a meaningful range
             if (percent < 0)
@@ -512,12 +511,12 @@ namespace JalsaVia.Util
             // Value changed?
             if (m_percent != clippedPercent)
             {
+                // Set new clipped value
+                m_percent = clippedPercent;
+
                 ////// Send changed event?
                 if (reportChanged)
                 {
-                    // Set new clipped value
-                    m_percent = clippedPercent;
-
                     // Inform the progress manager
                     RaiseChangedEvent();
                 }
@@ -597,6 +596,7 @@ namespace JalsaVia.Util
             m_message = message;
 
             // Set full percent
+            m_percentMode = true;
             m_percent = (float)100.0;
 
             // Inform the progress manager

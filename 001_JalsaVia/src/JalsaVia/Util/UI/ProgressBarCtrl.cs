@@ -179,9 +179,14 @@ namespace JalsaVia.Util.UI
             int scalingFactorY = Convert.ToInt32(pe.Graphics.DpiY / 96.0);
 
             // Create a bitmap to draw in (for double buffering)
-            if (m_bufferBitmap == null)
+            if ((m_bufferBitmap == null) || (m_bufferBitmap.Size != ClientSize))
             {
-                // The bitmap is created once, at the size the control has on its first paint.
+                // The bitmap is made again whenever the control's size has changed since the last
+                // paint.
+                if (m_bufferBitmap != null)
+                {
+                    m_bufferBitmap.Dispose();
+                }
                 m_bufferBitmap = new Bitmap(ClientSize.Width, ClientSize.Height);
             }
             Graphics bufferGraphics = Graphics.FromImage(m_bufferBitmap);
@@ -287,6 +292,10 @@ namespace JalsaVia.Util.UI
 				if(components != null)
 				{
 					components.Dispose();
+				}
+				if(m_bufferBitmap != null)
+				{
+					m_bufferBitmap.Dispose();
 				}
 			}
             base.Dispose( disposing );

@@ -184,6 +184,9 @@ namespace JalsaVia.Util.UI
         {
             if (disposing && components != null)
                 components.Dispose();
+            // The shared manager outlives this control.
+            if (disposing)
+                Unsubscribe();
 
             base.Dispose(disposing);
         }
