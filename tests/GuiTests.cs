@@ -128,6 +128,10 @@ namespace MP4000Tester.Tests
                         input.OperatorName = "Bob";
                         input.OperatorComment = "Yard 9";
                         Click(form, "btnStart");
+                        // Coming back to the form while it works leaves it working.
+                        typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { EventArgs.Empty });
+                        Assert.False(TestHelpers.Find<CustomButtonCtrl>(form, "btnStart").Enabled);
+                        Assert.False(input.Visible);
 
                         TestHelpers.WaitUntil(() => boxes.Asked.Count > 0, 30000);
                         Assert.Equal("Info: Test reports generated and stored\r\n\r\nReports stored: 2\r\nReport error: 0\r\nTotal tests: 2", boxes.Asked.Single());
@@ -272,12 +276,14 @@ namespace MP4000Tester.Tests
                 string clockFile = Path.Combine(TestHelpers.NewTempFolder("clock"), "clock.txt");
                 Environment.SetEnvironmentVariable("PSION_CLOCK_FILE", clockFile);
                 string shown = null;
+                Form clock = null;
                 using (ModalWatcher watcher = new ModalWatcher())
                 using (SystemSettingsForm form = new SystemSettingsForm())
                 {
                     watcher.OnForm = f =>
                     {
                         if (!(f is SystemClockForm)) return;
+                        clock = f;
                         shown = TestHelpers.Find<Label>(f, "lblCurrentDateTime").Text;
                         TestHelpers.Find<DateTimePicker>(f, "newDateTime").Value = new DateTime(2030, 1, 2, 3, 4, 0);
                         Click(f, "btnApply");
@@ -292,6 +298,8 @@ namespace MP4000Tester.Tests
                     Assert.Equal(SystemSettings.TemperatureUnits.Fahrenheit, SystemSettings.TemperatureUnit);
 
                     Click(form, "btnAdjustSystemClock");
+                    // Closed, the clock screen's timer no longer ticks.
+                    Assert.False(((Timer)typeof(SystemClockForm).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(clock)).Enabled);
                 }
                 Assert.Equal(Formatter.DateTime(DateTime.UtcNow).Substring(0, 10), shown.Substring(0, 10));
                 Assert.Equal("2030-01-02 03:04:00", File.ReadAllText(clockFile));
@@ -374,8 +382,14 @@ namespace MP4000Tester.Tests
 
                     Assert.True(MsgBox.YesNo("Continue?"));
                     MsgBox.Info("Done");
+
+                    // A question from another thread gets the operator's answer.
+                    bool? answer = null;
+                    new System.Threading.Thread(() => answer = MsgBox.YesNo("Go on?")).Start();
+                    TestHelpers.WaitUntil(() => answer != null);
+                    Assert.True(answer);
                 }
-                Assert.Equal(new[] { "Question: Continue?", "Info: Done" }, shown);
+                Assert.Equal(new[] { "Question: Continue?", "Info: Done", "Question: Go on?" }, shown);
             });
         }
 

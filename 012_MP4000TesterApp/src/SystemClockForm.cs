@@ -112,7 +112,8 @@ namespace MP_4000TesterApp
             this.lblNewDateTimeTxt = new System.Windows.Forms.Label();
             this.lblCurrentDateTimeTxt = new System.Windows.Forms.Label();
             this.lblHelp = new System.Windows.Forms.Label();
-            this.timer = new System.Windows.Forms.Timer();
+            this.components = new System.ComponentModel.Container();
+            this.timer = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
             // 
             // btnApply

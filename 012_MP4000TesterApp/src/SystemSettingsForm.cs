@@ -126,8 +126,10 @@ namespace MP_4000TesterApp
 
 		void btnAdjustSystemClock_Click(object sender, System.EventArgs e)
 		{
-			SystemClockForm clock = new SystemClockForm();
-			clock.ShowDialog();
+			using (SystemClockForm clock = new SystemClockForm())
+			{
+				clock.ShowDialog();
+			}
 		}
 
 		void btnClose_Click(object sender, System.EventArgs e)

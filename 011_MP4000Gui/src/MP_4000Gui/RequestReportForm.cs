@@ -50,6 +50,7 @@ namespace MP_4000Gui
             m_noOfReport = 0;
             m_reportCountDown = m_testItems.Count;
             m_noOfErrors = 0;
+            m_textType = OperatorSetTextType.DealerName;
 
             Common.DealerSettings.OperatorName = operatorInputControl1.OperatorName;
             // Handlers are attached per run and removed on every exit path; starting again without
@@ -141,6 +142,7 @@ namespace MP_4000Gui
             // always ends after as many replies as there are test items.
             if (m_reportCountDown <= 0)
             {
+                timerBusy.Enabled = false;
                 DeviceDriver.GetDeviceSetTextCompleted -= DeviceDriver_GetDeviceSetTextCompleted;
                 DeviceDriver.GetDeviceTestReportCompleted -= DeviceDriver_GetDeviceTestReportCompleted;
                 // Handlers are detached before closing so a late device reply cannot reach this
@@ -233,8 +235,10 @@ namespace MP_4000Gui
 
                 if (MsgBox.YesNo("Failed to generate report\n\nGenerate manual report?"))
                 {
-                    ReportErrorForm manualReport = new ReportErrorForm(ReportErrorForm.ReportTypeEnum.FieldTest);
-                    manualReport.ShowDialog();
+                    using (ReportErrorForm manualReport = new ReportErrorForm(ReportErrorForm.ReportTypeEnum.FieldTest))
+                    {
+                        manualReport.ShowDialog();
+                    }
                 }
 
                 Close();
@@ -265,8 +269,10 @@ namespace MP_4000Gui
 
             if (MsgBox.YesNo("Failed to generate report\n\nGenerate manual report?"))
             {
-                ReportErrorForm manualReport = new ReportErrorForm(ReportErrorForm.ReportTypeEnum.FieldTest);
-                manualReport.ShowDialog();
+                using (ReportErrorForm manualReport = new ReportErrorForm(ReportErrorForm.ReportTypeEnum.FieldTest))
+                {
+                    manualReport.ShowDialog();
+                }
             }
 
             Close();
@@ -274,10 +280,14 @@ namespace MP_4000Gui
 
         /// <summary>
         /// Activation restores the input view, so returning from a dialog shows the form in its
-        /// idle state.
+        /// idle state; while reports are being generated it leaves the form as it is.
         /// </summary>
         private void RequestReportForm_Activated(object sender, EventArgs e)
         {
+            if (timerBusy.Enabled)
+            {
+                return;
+            }
             operatorInputControl1.Visible = true;
             progress.Visible = false;
             lblGenerating.Visible = false;
@@ -302,8 +312,9 @@ namespace MP_4000Gui
             this.btnStart = new CommonUI.CustomButtonCtrl();
             this.btnBack = new CommonUI.CustomButtonCtrl();
             this.progress = new JalsaVia.Util.UI.ProgressBarCtrl();
-            this.timerTimeout = new System.Windows.Forms.Timer();
-            this.timerBusy = new System.Windows.Forms.Timer();
+            this.components = new System.ComponentModel.Container();
+            this.timerTimeout = new System.Windows.Forms.Timer(this.components);
+            this.timerBusy = new System.Windows.Forms.Timer(this.components);
             this.lblGenerating = new System.Windows.Forms.Label();
             this.SuspendLayout();
             //

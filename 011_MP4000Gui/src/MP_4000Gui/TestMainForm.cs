@@ -131,7 +131,10 @@ namespace MP_4000Gui
             m_module.Disconnect();
             if (MsgBox.YesNo("Connection to the controller failed.\r\n\r\nGenerate connection failed report?"))
             {
-                new ReportErrorForm(ReportErrorForm.ReportTypeEnum.ConnectionFailed).ShowDialog();
+                using (ReportErrorForm report = new ReportErrorForm(ReportErrorForm.ReportTypeEnum.ConnectionFailed))
+                {
+                    report.ShowDialog();
+                }
             }
             Close();
         }
@@ -241,7 +244,10 @@ namespace MP_4000Gui
 
         private void btnReport_Click(object sender, EventArgs e)
         {
-            new RequestReportForm(m_testItems.FindAll(item => item.TestPerformed)).ShowDialog();
+            using (RequestReportForm report = new RequestReportForm(m_testItems.FindAll(item => item.TestPerformed)))
+            {
+                report.ShowDialog();
+            }
         }
 
         private void btnBack_Click(object sender, EventArgs e)

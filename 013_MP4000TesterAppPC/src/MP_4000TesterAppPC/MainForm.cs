@@ -43,17 +43,26 @@ namespace MP_4000TesterAppPC
         private void btnSystenSettings_Click(object sender, EventArgs e)
         {
             // Each dialog is modal, so the main menu is blocked until it closes.
-            new SystemSettingsForm().ShowDialog();
+            using (SystemSettingsForm form = new SystemSettingsForm())
+            {
+                form.ShowDialog();
+            }
         }
 
         private void btnTesterSettings_Click(object sender, EventArgs e)
         {
-            new MP_4000Gui.TesterSettingsForm().ShowDialog();
+            using (MP_4000Gui.TesterSettingsForm form = new MP_4000Gui.TesterSettingsForm())
+            {
+                form.ShowDialog();
+            }
         }
 
         private void btnStartTester_Click(object sender, EventArgs e)
         {
-            new MP_4000Gui.TestMainForm().ShowDialog();
+            using (MP_4000Gui.TestMainForm form = new MP_4000Gui.TestMainForm())
+            {
+                form.ShowDialog();
+            }
         }
 
         /// <summary>
@@ -64,10 +73,9 @@ namespace MP_4000TesterAppPC
             if (this.InvokeRequired)
             {
                 MsgBox.ShowMsgBoxEventHandler handler = new MsgBox.ShowMsgBoxEventHandler(MainForm_ShowMsgBox);
-                // BeginInvoke is asynchronous, so an off-thread caller always gets None, never the
-                // user's actual choice.
-                this.BeginInvoke(handler, new object[] { e });
-                return MsgBoxResult.None;
+                // Invoke waits for the box on the form's thread, so an off-thread caller gets the
+                // user's answer.
+                return (MsgBoxResult)this.Invoke(handler, new object[] { e });
             }
             return m_msgBoxForm.Show(e);
         }
