@@ -297,9 +297,9 @@ namespace Interfaces {
 		}
 
 		public override int GetHashCode() {
-			// This hashes the exact float, so two factors that Equals treats as equal (0.24 and
-			// 0.16) can still get different hashes.
-			return m_probeName.GetHashCode() ^ m_value.GetHashCode();
+			// This hashes the value rounded as Equals compares it, so two factors that Equals
+			// treats as equal (0.24 and 0.16) get the same hash.
+			return m_probeName.GetHashCode() ^ m_value.ToString("0.0").GetHashCode();
 		}
 	}
 

@@ -230,8 +230,8 @@ namespace PSION
         }
 
         /// <summary>
-        /// Returns true even when the wanted state is not reached within the tries; false only when
-        /// an exception is thrown.
+        /// Returns true when the wanted state is reached within the tries; false when it is not, or
+        /// when an exception is thrown.
         /// </summary>
         private Boolean SetKeyModifierCycleAndKeyState(Key key, ModifierKeyCycle modifierKeyCycle, KeyState keyState)
         {
@@ -272,7 +272,7 @@ namespace PSION
                 {
                     Keyboard.InjectKeyboardCommand(function, 0, CommandFlags.Release);
                 }
-                return true;
+                return Keyboard.GetModifierKeyState(key) == keyState;
             }
             catch (Exception e)
             {
@@ -412,9 +412,15 @@ namespace PSION
                 catch (Exception e)
                 {
                     timerProcErrorCounter++;
-                    // Set without the lock and with no event, so listeners are not told about this
-                    // Unknown.
-                    m_keyboardMode = WAPKeyboardMode.Unknown;
+                    // Set under the lock, and told to listeners like any other change.
+                    lock (m_syncObj)
+                    {
+                        if (m_keyboardMode != WAPKeyboardMode.Unknown)
+                        {
+                            m_keyboardMode = WAPKeyboardMode.Unknown;
+                            RaiseKeyboardModeChangedEvent();
+                        }
+                    }
                     if (timerProcErrorCounter < 100)
                     {
                         m_log.Error("KeyboardThread", String.Format("Failed to check keyboard mode, m_timerProcErrorCounter={0}",
